@@ -136,7 +136,7 @@ public class GuiCarSelection : MonoBehaviour {
 					case "btn_play":
 						Configuration.Instance.setPlayerCarType (_selectedCarType);
 						Configuration.Instance.setIndexCarSelected(Index);
-						Continuar();
+						Panel_Blanco.SetActive (true);
 						break;
 					case "btn_buy":
 						_buyType = eBuyType.Car;
