@@ -64,54 +64,45 @@ public static class Program {
 	}
 
 	private static bool run (string[] pWords) {
-		float number;
-		bool hasNumber = pWords.Length == 3 && float.TryParse (pWords[2], out number);
-		GameObject target = pWords.Length > 1 ? GameObject.Find (pWords[1]) : null;
-		switch (pWords[0]) {
-		case "tap":
-		case "drag":
-			if (pWords.Length != (pWords[0] == "tap" ? 2 : 3) || (pWords[0] == "drag" && !hasNumber)) {
-				break;
-			}
+		string verb = pWords[0];
+		string name = pWords.Length > 1 ? pWords[1] : null;
+		float number = 0;
+		bool numbered = pWords.Length == 3 && float.TryParse (pWords[2], out number);
+		if (verb == "tap" && pWords.Length == 2 || verb == "drag" && numbered) {
+			GameObject target = GameObject.Find (name);
 			if (target == null) {
-				Console.WriteLine ("no " + pWords[1] + " on the screen");
+				Console.WriteLine ("no " + name + " on the screen");
 				return false;
 			}
 			Vector3 center = target.transform.position;
-			float dx = pWords[0] == "drag" ? float.Parse (pWords[2]) : 0;
 			touch (center.x, center.y, TouchPhase.Began);
-			for (int step = 1; dx != 0 && step <= 4; step++) {
-				touch (center.x + dx * step / 4, center.y, TouchPhase.Moved);
+			for (int step = 1; verb == "drag" && step <= 4; step++) {
+				touch (center.x + number * step / 4, center.y, TouchPhase.Moved);
 			}
-			touch (center.x + dx, center.y, TouchPhase.Ended);
+			touch (center.x + number, center.y, TouchPhase.Ended);
 			return settle (0);
-		case "back":
+		}
+		if (verb == "back" && pWords.Length == 1) {
 			Engine.setInput (new Touch[0], KeyCode.Escape);
-			return pWords.Length == 1 && settle (1);
-		case "wait":
-			if (pWords.Length == 2 && int.TryParse (pWords[1], out int frames)) {
-				return settle (frames);
+			return settle (1);
+		}
+		if (verb == "wait" && pWords.Length == 2 && int.TryParse (name, out int frames)) {
+			return settle (frames);
+		}
+		if (verb == "answer" && pWords.Length == 2 && (name == "yes" || name == "no")) {
+			if (!BxAds.GetInstance ().answer (name == "yes")) {
+				Console.WriteLine ("no prompt to answer");
 			}
-			break;
-		case "answer":
-			if (pWords.Length == 2 && (pWords[1] == "yes" || pWords[1] == "no")) {
-				if (!BxAds.GetInstance ().answer (pWords[1] == "yes")) {
-					Console.WriteLine ("no prompt to answer");
-				}
-				return settle (0);
+			return settle (0);
+		}
+		if (verb == "finish" && numbered && (name == "win" || name == "lose")) {
+			GameObject game = GameObject.Find ("Game");
+			if (game == null) {
+				Console.WriteLine ("no race on the screen");
+				return false;
 			}
-			break;
-		case "finish":
-			if (hasNumber && (pWords[1] == "win" || pWords[1] == "lose")) {
-				GameObject game = GameObject.Find ("Game");
-				if (game == null) {
-					Console.WriteLine ("no race on the screen");
-					return false;
-				}
-				game.GetComponent<Game> ().finishRace (pWords[1] == "win", float.Parse (pWords[2]));
-				return settle (0);
-			}
-			break;
+			game.GetComponent<Game> ().finishRace (name == "win", number);
+			return settle (0);
 		}
 		Console.WriteLine ("unknown command: " + string.Join (" ", pWords));
 		return false;

@@ -90,7 +90,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
 		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
-		public bool activeSelf { get { return _active; } }
 
 		public bool activeInHierarchy {
 			get { return _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

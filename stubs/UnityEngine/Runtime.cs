@@ -121,7 +121,7 @@ namespace UnityEngine
 			public float time;
 		}
 
-		public const float FRAME_TIME = 1 / 30f;
+		private const float FRAME_TIME = 1 / 30f;
 
 		internal static readonly List<GameObject> _objects = new List<GameObject> ();
 		internal static readonly List<Object> _toDestroy = new List<Object> ();
