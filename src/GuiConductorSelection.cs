@@ -66,6 +66,7 @@ public class GuiConductorSelection : MonoBehaviour {
 	
 	void Start () {
 		transform.localScale = new Vector3 (Configuration.Instance.getScaleXFactor(), Configuration.Instance.getScaleYFactor(), 1);
+		color.a = 1;
 		if (Configuration.Instance.getShowFullVersion()) {
 			BxAds.GetInstance().Prompt("Race the Traffic Moto FULL",
 		                           		"Would you like to buy Race the Traffic Moto FULL + AD-FREE?",

@@ -19,6 +19,7 @@ public class GuiStore : MonoBehaviour
 		GameObject _btn_restoreTransactions;
 		[SerializeField]
 		TextMesh _labelMoney;
+		System.Action _restoreListener;
 	
 	private void Start ()
 	{
@@ -78,10 +79,15 @@ public class GuiStore : MonoBehaviour
 				Debug.Log ("restoreTransactionsSuccess");
 				// After a restore, the remove-ads and unlock-all buttons follow the restored
 				// ticket state.
-				Market.Store.Instance.restoreTransactionSucceded += () => {
+				Market.Store.Instance.restoreTransactionSucceded += _restoreListener = () => {
 						_btn_removeads.SetActive (!Market.Store.Instance.FindTicket ("removeads").IsBought ());
 						_btn_unlockall.SetActive (!Market.Store.Instance.FindTicket ("unlockall").IsBought ());
 				};
+		}
+
+		private void OnDestroy ()
+		{
+				Market.Store.Instance.restoreTransactionSucceded -= _restoreListener;
 		}
 	
 	private	void OnPointerDown (Vector3 position)

@@ -125,9 +125,10 @@ public class JobTests : GameTest {
 
 	[Fact]
 	public void ConductorSelectionSeatsEachRiderOnTheBike () {
-		type (PLAY, PLAY);
+		Assert.Contains ("/Panel_Blanco\n", type (PLAY, PLAY));
 		assertSeated ("BikerMale(Clone)");
 		type ("tap btn_right");
+		Assert.DoesNotContain ("/Panel_Blanco\n", type ("wait 10"));
 		assertSeated ("FatMale(Clone)");
 		Assert.Contains ("scene SceneModeSelection", type (PLAY));
 		Assert.Equal (ePlayerConductorType.FatMale, Configuration.Instance.getPlayerConductorType ());
@@ -248,6 +249,7 @@ public class JobTests : GameTest {
 		Assert.DoesNotContain ("button btn_remove_ads", restored);
 		Assert.DoesNotContain ("button btn_unlock_all", restored);
 		Assert.Contains ("scene SceneCarSelection", type ("back"));
+		Store.Instance.restoreTransactions ();
 	}
 
 	[Fact]

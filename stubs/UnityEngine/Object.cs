@@ -97,6 +97,9 @@ namespace UnityEngine
 
 		public void SetActive (bool pValue)
 		{
+			if (_destroyed) {
+				throw new System.InvalidOperationException ("The object " + name + " has been destroyed.");
+			}
 			_active = pValue;
 		}
 
