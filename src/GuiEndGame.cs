@@ -104,7 +104,7 @@ public class GuiEndGame : MonoBehaviour, IBXListener
 								Ray ray = c.ScreenPointToRay (position);
 				
 								RaycastHit hitInfo = new RaycastHit ();
-								bool hit = Physics.Raycast (ray, out hitInfo, 10f, (int)Layer);
+								bool hit = Physics.Raycast (ray, out hitInfo, 10f, Layer);
 				
 								if (hit) {
 										GameObject GO = hitInfo.transform.gameObject;

@@ -184,7 +184,7 @@ public class GuiInGameOptions : MonoBehaviour,IBXListener
 				Ray ray = c.ScreenPointToRay (position);
 				
 				RaycastHit hitInfo = new RaycastHit ();
-				bool hit = Physics.Raycast (ray, out hitInfo, 10f, (int)Layer);
+				bool hit = Physics.Raycast (ray, out hitInfo, 10f, Layer);
 				
 				if (hit) {
 					GameObject GO = hitInfo.transform.gameObject;

@@ -31,7 +31,7 @@ public class GuiModeSelection : MonoBehaviour
 				Ray ray = c.ScreenPointToRay (position);
 				
 				RaycastHit hitInfo = new RaycastHit ();
-				bool hit = Physics.Raycast (ray, out hitInfo, 10f, (int)Layer);
+				bool hit = Physics.Raycast (ray, out hitInfo, 10f, Layer);
 				
 				if (hit) {
 					GameObject GO = hitInfo.transform.gameObject;

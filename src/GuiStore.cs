@@ -98,7 +98,7 @@ public class GuiStore : MonoBehaviour
 				Ray ray = c.ScreenPointToRay (position);
 				
 				RaycastHit hitInfo = new RaycastHit ();
-				bool hit = Physics.Raycast (ray, out hitInfo, 10f, (int)Layer);
+				bool hit = Physics.Raycast (ray, out hitInfo, 10f, Layer);
 				
 				if (hit) {
 					GameObject GO = hitInfo.transform.gameObject;
