@@ -89,7 +89,7 @@ public class GuiEndGame : MonoBehaviour, IBXListener
 		
 		void BtnRestart (bool b)
 		{
-				_game.GetComponent<Game> ().init ();
+				_game.init ();
 		}
 
 		
@@ -111,7 +111,7 @@ public class GuiEndGame : MonoBehaviour, IBXListener
 										switch (GO.name) {
 					
 										case "btn_restart":                    
-												_game.GetComponent<Game> ().init ();
+												_game.init ();
 												break;
 		
 										case "btn_mainmenu":

@@ -139,10 +139,10 @@ public class GuiInGameOptions : MonoBehaviour,IBXListener
 	
 	public void setMainMenuOptions (bool pValue)
 	{
-		_btn_back.gameObject.SetActive (pValue);
-		_btn_mainmenu.gameObject.SetActive (!pValue);
-		_btn_resume.gameObject.SetActive (!pValue);
-		_btn_restart.gameObject.SetActive (!pValue);
+		_btn_back.SetActive (pValue);
+		_btn_mainmenu.SetActive (!pValue);
+		_btn_resume.SetActive (!pValue);
+		_btn_restart.SetActive (!pValue);
 	}
 	
 	private void changeSound ()

@@ -55,7 +55,7 @@ public class GuiMainMenu : MonoBehaviour,IBXListener
 		void setCoins ()
 		{
 				
-				Market.Store.Instance.Give (Market.Store.Instance.FindCoin (), Mathf.Floor (500000));
+				Market.Store.Instance.Give (Market.Store.Instance.FindCoin (), 500000);
 				Market.Store.Instance.Save ();
 		}
 		

@@ -120,12 +120,4 @@ namespace UnityEngine
 	{
 		public Transform transform;
 	}
-
-	public static class Mathf
-	{
-		public static float Floor (float pValue)
-		{
-			return (float) Math.Floor (pValue);
-		}
-	}
 }

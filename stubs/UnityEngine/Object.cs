@@ -86,7 +86,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform) _components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
 		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
