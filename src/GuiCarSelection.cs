@@ -344,7 +344,7 @@ public class GuiCarSelection : MonoBehaviour {
 		float _coins = Store.Instance.FindCoin ().Stock;
 		string _upgradePrice = string.Empty;
 		
-		if (ticket.upgradeLevel < 3) {
+		if (ticket.upgradeLevel < Store.MAX_UPGRADE_LEVEL) {
 			_upgradePrice = ticket.actualPrice.ToString ("n0");
 		}
 
@@ -360,7 +360,7 @@ public class GuiCarSelection : MonoBehaviour {
 			break;
 		}
 
-		if (ticket.upgradeLevel >= 3 || ticket.actualPrice > _coins) {
+		if (ticket.upgradeLevel >= Store.MAX_UPGRADE_LEVEL || ticket.actualPrice > _coins) {
 			switch (pType) {
 			case eUpgradeType.Engine:
 				btn_engine.SetActive(false);
@@ -386,7 +386,7 @@ public class GuiCarSelection : MonoBehaviour {
 	
 	private void buyUpgrade(eUpgradeType pType) {
 		TicketCarUpgrade ticket = Store.Instance.FindUpgradeTicket (_selectedCarType, pType);
-		if (ticket.upgradeLevel < 3) {
+		if (ticket.upgradeLevel < Store.MAX_UPGRADE_LEVEL) {
 			Store.Instance.buyCarUpgrade (ticket);
 			showCarInfo ();
 			LabelMoney.text = Store.Instance.FindCoin ().Stock.ToString ("n0");
