@@ -186,8 +186,8 @@ public class GuiConductorSelection : MonoBehaviour {
 	}
 
 	private void posisionartipo () {
-		Vector3 distanceToHrandle = _selectedCar.GetComponent<CarController>().getMancuernaPoint().position - _selectedConductor.GetComponent<AnimatorToRagdoll>().getManoPoint();
-		_selectedConductor.transform.position += distanceToHrandle;
+		Vector3 distanceToHandle = _selectedCar.GetComponent<CarController>().getMancuernaPoint().position - _selectedConductor.GetComponent<AnimatorToRagdoll>().getManoPoint();
+		_selectedConductor.transform.position += distanceToHandle;
 	}
 	
 	private void instantiatePlayerCar() {
